@@ -788,14 +788,17 @@ namespace CysaFen
 
         void trayIcon_DoubleClick(object sender, System.EventArgs e)
         {
+            this.Resize -= new System.EventHandler(this.MainForm_Resize);
             base.Show();
             this.WindowState = FormWindowState.Normal;
+            this.Resize += new System.EventHandler(this.MainForm_Resize);
         }
 
         void MainForm_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
         {
             SalvaConfiguracoes();
             trayIcon.Dispose();
+            this.FormClosing -= new System.Windows.Forms.FormClosingEventHandler(this.MainForm_FormClosing);
             Application.Exit();
         }
 
