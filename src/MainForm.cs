@@ -436,7 +436,7 @@ namespace CysaFen
                 {
                     _Servidor = Select.FileName.ToString(); 
                     _ExecutavelServidor = Path.GetFileName(Select.FileName);
-                    _PastaServidor = Path.GetDirectoryName(Select.FileName) + "\\";
+                    _PastaServidor = Path.GetDirectoryName(Select.FileName) + Path.DirectorySeparatorChar;
                     txtCaminhoServidor.Text = _Servidor;
                     Logs(logAdicionadoServidor + _Servidor);
                 }
