@@ -396,6 +396,7 @@ namespace CysaFen
         private Process _ProcessoServer = null;
         private int _IDProcessoServer = -1;
         private bool _ServerRodando = false;
+        private bool _NaoReiniciar = false;
 
         private string StatusServerParado = "Servidor parado";
         private string StatusServerIniciado = "Servidor iniciado";
@@ -489,13 +490,23 @@ namespace CysaFen
                     _ProcessoServer.StartInfo.WorkingDirectory = _PastaServidor;
                     _ProcessoServer.StartInfo.FileName = _Servidor;
                     _ProcessoServer.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
-                    _ProcessoServer.Start();
+                    try
+                    {
+                        _ProcessoServer.Start();
+                    }
+                    catch (System.ComponentModel.Win32Exception ex)
+                    {
+                        Logs(ex.Message);
+                        _NaoReiniciar = true;
+                        return;
+                    }
                     _IDProcessoServer = _ProcessoServer.Id;
                     btnIniciar.Enabled = false;
                     btnParar.Enabled = true;
                     lblStatusServidor.ForeColor = Color.Green;
                     lblStatusServidor.Text = StatusServerIniciado;
                     _ServerRodando = true;
+                    _NaoReiniciar = false;
                     Logs(logServidorIniciado);
                     break;
 
@@ -511,6 +522,7 @@ namespace CysaFen
                     lblStatusServidor.ForeColor = Color.Red;
                     lblStatusServidor.Text = StatusServerParado;
                     _ServerRodando = false;
+                    _NaoReiniciar = true;
                     Logs(logServidorParado);
                     break;
             }
@@ -730,7 +742,7 @@ namespace CysaFen
         void tmrGeral_Tick(object sender, System.EventArgs e)
         {
             lblSobre.Text = txtLblSobre;
-            if (chkAutoRestart.Checked && txtCaminhoServidor.Text.Length > 0)
+            if (chkAutoRestart.Checked && txtCaminhoServidor.Text.Length > 0 && !_NaoReiniciar)
             {
                 if (ChecaProcesso(_ExecutavelServidor))
                 {
@@ -744,10 +756,10 @@ namespace CysaFen
                 {
                     _ServerRodando = false;
                     ControlaServidor(0);
-                    Logs(logServidorReiniciado);
+                    if (_ServerRodando) Logs(logServidorReiniciado);
                 }
             }
-            if (!chkAutoRestart.Checked)
+            if (!chkAutoRestart.Checked || _NaoReiniciar)
             {
                 if (ChecaProcesso(_ExecutavelServidor))
                 {

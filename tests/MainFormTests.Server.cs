@@ -115,6 +115,27 @@ namespace CysaFen.Tests
             EndServers();
             Assert.True(Until(() => Servers().Any(p => p.Id != first)));
             Assert.Contains(" - Re-iniciando o servidor!" + Environment.NewLine, Log(form));
+            Get<Button>(form, "btnParar").PerformClick();
+            Until(() => false, 1500);
+            Assert.Empty(Servers());
+            Assert.True(Shows(form, false));
+            Get<Button>(form, "btnIniciar").PerformClick();
+            EndServers();
+            Assert.True(Until(() => Servers().Length == 1));
+        }
+
+        [Fact]
+        public void AutoRestartOfAMissingServerLogsTheErrorOnce()
+        {
+            SavedServer(true);
+            Settings["_Servidor"] = Pasta + "missing.exe";
+            Settings.Save();
+            MainForm form = Open();
+            Until(() => false, 1500);
+            string[] lines = Log(form).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            Assert.Equal(3, lines.Length);
+            Assert.DoesNotContain("Re-iniciando", Log(form));
+            Assert.True(Shows(form, false));
         }
     }
 }
