@@ -435,7 +435,7 @@ namespace CysaFen
                 Select.Filter = "Servidor *.exe|*.exe";
                 if (Select.ShowDialog() == DialogResult.OK)
                 {
-                    _Servidor = Select.FileName.ToString(); 
+                    _Servidor = Select.FileName; 
                     _ExecutavelServidor = Path.GetFileName(Select.FileName);
                     _PastaServidor = Path.GetDirectoryName(Select.FileName) + Path.DirectorySeparatorChar;
                     txtCaminhoServidor.Text = _Servidor;
@@ -444,7 +444,7 @@ namespace CysaFen
             }
             finally
             {
-                if (Select != null) ((IDisposable)Select).Dispose();
+                if (Select != null) Select.Dispose();
             }
         }
         private void ChkIniciarComWindowsCheckedChanged(object sender, System.EventArgs e)
@@ -606,7 +606,7 @@ namespace CysaFen
             RegistryKey ChaveInicializarcao = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
             if (acao == 0)
             {
-                ChaveInicializarcao.SetValue(this.Text, Application.ExecutablePath.ToString());
+                ChaveInicializarcao.SetValue(this.Text, Application.ExecutablePath);
                 ChaveInicializarcao.Close();
             }
             else
@@ -830,7 +830,7 @@ namespace CysaFen
             }
             finally
             {
-                if (SaveLog != null) ((IDisposable)SaveLog).Dispose();
+                if (SaveLog != null) SaveLog.Dispose();
             }
 
         }
