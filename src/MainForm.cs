@@ -603,25 +603,25 @@ namespace CysaFen
 
         void IniciarJuntoWindows(int acao)
         {
-            RegistryKey ChaveInicializarcao = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
+            RegistryKey ChaveInicializacao = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
             if (acao == 0)
             {
-                ChaveInicializarcao.SetValue(this.Text, Application.ExecutablePath);
-                ChaveInicializarcao.Close();
+                ChaveInicializacao.SetValue(this.Text, Application.ExecutablePath);
+                ChaveInicializacao.Close();
             }
             else
             {
-                ChaveInicializarcao.DeleteValue(this.Text);
-                ChaveInicializarcao.Close();
+                ChaveInicializacao.DeleteValue(this.Text);
+                ChaveInicializacao.Close();
             }
         }
 
         bool ChecaSeIniciaJuntoWindows()
         {
-            RegistryKey ChaveInicializarcao = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", false);
+            RegistryKey ChaveInicializacao = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", false);
             try
             {
-                if (ChaveInicializarcao.GetValue(this.Text).ToString().Length > 4) return true; else return false;
+                if (ChaveInicializacao.GetValue(this.Text).ToString().Length > 4) return true; else return false;
             }
             catch
             {
