@@ -801,7 +801,7 @@ namespace CysaFen
         void trayIcon_DoubleClick(object sender, System.EventArgs e)
         {
             this.Resize -= new System.EventHandler(this.MainForm_Resize);
-            base.Show();
+            this.Show();
             this.WindowState = FormWindowState.Normal;
             this.Resize += new System.EventHandler(this.MainForm_Resize);
         }
